@@ -68,8 +68,8 @@ namespace DbOperate
                         // midnight opens the new day's file.
                         string currentDate = System.DateTime.Now.ToString("yyyyMM");
                         string dt = System.DateTime.Now.ToString("yyyyMMdd") + ".log";
-                        var ServiceLogPath = new FileInfo(string.Format("{0}\\Log/ServiceLog/{1}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, currentDate)).FullName;
-                        var EMailLogPath = new FileInfo(string.Format("{0}\\Log/EMailLog/{1}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, currentDate)).FullName;
+                        var ServiceLogPath = new FileInfo(string.Format("{0}/Log/ServiceLog/{1}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, currentDate)).FullName;
+                        var EMailLogPath = new FileInfo(string.Format("{0}/Log/EMailLog/{1}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, currentDate)).FullName;
                         if (!Directory.Exists(ServiceLogPath))
                         {
                             Directory.CreateDirectory(ServiceLogPath);
@@ -80,8 +80,8 @@ namespace DbOperate
                         }
 
                         //创建日志文件流
-                        SW_S = new StreamWriter(string.Format(string.Format("{0}\\Log/ServiceLog/{{0}}/{{1}}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase), currentDate, dt), true);
-                        SW_D = new StreamWriter(string.Format(string.Format("{0}\\Log/EMailLog/{{0}}/{{1}}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase), currentDate, dt), true);
+                        SW_S = new StreamWriter(string.Format(string.Format("{0}/Log/ServiceLog/{{0}}/{{1}}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase), currentDate, dt), true);
+                        SW_D = new StreamWriter(string.Format(string.Format("{0}/Log/EMailLog/{{0}}/{{1}}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase), currentDate, dt), true);
 
                         int i = 0;
 
@@ -91,7 +91,7 @@ namespace DbOperate
                             // The part before the first '#' picks the target file. Lines with any
                             // other prefix are dequeued and dropped.
                             var msgType = Msg.Split('#')[0];
-                            Msg = Msg.Split('#')[1];
+                            Msg = Msg.Substring(Msg.IndexOf('#') + 1);
                             if (msgType == "D")
                             {
                                 SW_D.WriteLine(Msg);
