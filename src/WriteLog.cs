@@ -23,7 +23,7 @@ namespace DbOperate
         /// <summary>
         /// Shared by every instance. Producers enqueue and only the writer thread dequeues.
         /// </summary>
-        private static System.Collections.Queue LogQueue = new Queue();
+        private static System.Collections.Queue LogQueue = Queue.Synchronized(new Queue());
 
         public void StartWriteLog()
         {
@@ -57,9 +57,9 @@ namespace DbOperate
         /// </summary>
         private void WriteAllLog()
         {
-            try
+            while (true)
             {
-                while (true)
+                try
                 {
                     if (LogQueue.Count > 0)
                     {
@@ -80,6 +80,10 @@ namespace DbOperate
                         }
 
                         //创建日志文件流
+                        // An error in an earlier batch can leave a writer open; Close on a closed
+                        // writer does nothing.
+                        SW_S?.Close();
+                        SW_D?.Close();
                         SW_S = new StreamWriter(string.Format(string.Format("{0}/Log/ServiceLog/{{0}}/{{1}}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase), currentDate, dt), true);
                         SW_D = new StreamWriter(string.Format(string.Format("{0}/Log/EMailLog/{{0}}/{{1}}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase), currentDate, dt), true);
 
@@ -109,15 +113,15 @@ namespace DbOperate
                         SW_S.Close();
 
                     }
-                    // Polls for new messages about every 90 ms.
-                    Thread.Sleep(90);
                 }
-            }
-            catch (Exception ex)
-            {
-                // Any exception ends the loop, so this thread writes nothing after it.
-                WriteServiceLog(ex.Message);
+                catch (Exception ex)
+                {
+                    // The loop goes on, so a later batch writes the error to the service log.
+                    WriteServiceLog(ex.Message);
 
+                }
+                // Polls for new messages about every 90 ms.
+                Thread.Sleep(90);
             }
         }
 
