@@ -84,8 +84,8 @@ namespace DbOperate
                         // writer does nothing.
                         SW_S?.Close();
                         SW_D?.Close();
-                        SW_S = new StreamWriter(string.Format(string.Format("{0}/Log/ServiceLog/{{0}}/{{1}}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase), currentDate, dt), true);
-                        SW_D = new StreamWriter(string.Format(string.Format("{0}/Log/EMailLog/{{0}}/{{1}}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase), currentDate, dt), true);
+                        SW_S = new StreamWriter(string.Format("{0}/Log/ServiceLog/{1}/{2}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, currentDate, dt), true);
+                        SW_D = new StreamWriter(string.Format("{0}/Log/EMailLog/{1}/{2}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, currentDate, dt), true);
 
                         int i = 0;
 
