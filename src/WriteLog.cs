@@ -66,10 +66,10 @@ namespace DbOperate
                         // Gives one folder per month (yyyyMM) and one file per day (yyyyMMdd.log).
                         // The month and day are read again for each batch, so a batch after
                         // midnight opens the new day's file.
-                        string currentDate = System.DateTime.Now.ToString("yyyyMM");
-                        string dt = System.DateTime.Now.ToString("yyyyMMdd") + ".log";
-                        var ServiceLogPath = new FileInfo(string.Format("{0}/Log/ServiceLog/{1}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, currentDate)).FullName;
-                        var EMailLogPath = new FileInfo(string.Format("{0}/Log/EMailLog/{1}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, currentDate)).FullName;
+                        string month = System.DateTime.Now.ToString("yyyyMM");
+                        string dayFile = System.DateTime.Now.ToString("yyyyMMdd") + ".log";
+                        var ServiceLogPath = new FileInfo(string.Format("{0}/Log/ServiceLog/{1}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, month)).FullName;
+                        var EMailLogPath = new FileInfo(string.Format("{0}/Log/EMailLog/{1}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, month)).FullName;
                         if (!Directory.Exists(ServiceLogPath))
                         {
                             Directory.CreateDirectory(ServiceLogPath);
@@ -84,8 +84,8 @@ namespace DbOperate
                         // writer does nothing.
                         SW_S?.Close();
                         SW_D?.Close();
-                        SW_S = new StreamWriter(string.Format("{0}/Log/ServiceLog/{1}/{2}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, currentDate, dt), true);
-                        SW_D = new StreamWriter(string.Format("{0}/Log/EMailLog/{1}/{2}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, currentDate, dt), true);
+                        SW_S = new StreamWriter(string.Format("{0}/Log/ServiceLog/{1}/{2}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, month, dayFile), true);
+                        SW_D = new StreamWriter(string.Format("{0}/Log/EMailLog/{1}/{2}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, month, dayFile), true);
 
                         int i = 0;
 
