@@ -84,8 +84,8 @@ namespace DbOperate
                         // writer does nothing.
                         SW_S?.Close();
                         SW_D?.Close();
-                        SW_S = new StreamWriter(string.Format("{0}/Log/ServiceLog/{1}/{2}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, month, dayFile), true);
-                        SW_D = new StreamWriter(string.Format("{0}/Log/EMailLog/{1}/{2}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase, month, dayFile), true);
+                        SW_S = new StreamWriter(Path.Combine(ServiceLogPath, dayFile), true);
+                        SW_D = new StreamWriter(Path.Combine(EMailLogPath, dayFile), true);
 
                         int i = 0;
 
